@@ -1,0 +1,280 @@
+using System;
+using System.Collections.Generic;
+using System.Text;
+using System.Windows.Forms;
+using System.Runtime.InteropServices;
+using System.Linq;
+using MichyPrima.ManilaDotNetSDK;
+using Microsoft.Win32;
+
+public sealed partial class MainForm2 : Form
+{
+    int intWindow = 0;
+    bool isOut;
+
+    [DllImport("coredll.dll")]
+    internal static extern int FindWindow(string AppClass, string AppName);
+
+    [DllImport("coredll.dll")]
+    internal static extern int GetWindowText(IntPtr hWnd, StringBuilder lpString, int nMaxCount);
+
+    [DllImport("coredll.dll")]
+    internal static extern IntPtr GetForegroundWindow();
+
+    [DllImport("coredll")]
+    public static extern int GetWindowThreadProcessId(IntPtr hwnd, out int lpdwProcessId);
+
+    [DllImport("coredll.dll")]
+    internal static extern int GetClassName(IntPtr hWnd, StringBuilder lpString, int nMaxCount);
+
+    SensorInterop.SensorOutput match = default(SensorInterop.SensorOutput);
+    SensorInterop mywin = new SensorInterop();
+    SensorInterop.SensorVector intime = default(SensorInterop.SensorVector);
+    int waittime = 140;
+
+    [DllImport("coredll.dll", SetLastError = true)]
+    private static extern bool SetForegroundWindow(IntPtr hWnd);
+
+    [DllImport("coredll.dll")]
+    private static extern int ShowWindow(IntPtr hWnd, int visible);
+
+    [DllImport("coredll.dll")]
+    private static extern uint GetModuleFileName(
+    IntPtr hModule,
+    [MarshalAs(UnmanagedType.LPWStr)]string lpFileName,
+    uint nSize);
+
+    public MainForm2()
+    {
+        InitializeComponent();
+    }
+
+    internal static string GetForegroundClassName()
+    {
+        StringBuilder nameState1 = new StringBuilder(256);
+        GetClassName(GetForegroundWindow(), nameState1, nameState1.Capacity);
+        return nameState1.ToString();
+    }
+
+    internal static string GetForegroundWindowText()
+    {
+        StringBuilder nameState1 = new StringBuilder(256);
+        if (GetWindowText(GetForegroundWindow(), nameState1, 256) > 0)
+        {
+            return nameState1.ToString();
+        }
+        return String.Empty;
+    }
+
+    private string getWindowProcessName(string _in)
+    {
+        string[] words = _in.Split("\\".ToCharArray());
+        return words[words.Count() - 1];
+    }
+
+    private void timerValidation_Tick(object sender, EventArgs e)
+    {
+        int inTime = 3;
+        int inCounter = 2;
+
+        mywin.start(ref match);
+        if (mywin.isActive(intime, match, (10 * waittime), inTime, inCounter))
+        {
+            timerValidation.Enabled = false;
+            int ActiveProcess = 0;
+            string processName = string.Empty;
+            GetWindowThreadProcessId(GetForegroundWindow(), out ActiveProcess);
+
+            ModuleFileName[] processes = ProcessList.GetProcesses();
+            foreach (ModuleFileName lstItem in processes)
+            {
+                if (lstItem.ProcessId.ToInt32() == ActiveProcess)
+                {
+                    processName = lstItem.ProcessName;
+                }
+            }
+            
+            kListControl1.RemoveItem(kListControl1[(intWindow - 1)]);
+            intWindow--;
+
+            AddItem(kListControl1, GetForegroundWindowText(), GetForegroundClassName(), false, true);
+            AddSectionHeader(kListControl1, string.Empty);
+            iWrite(GetForegroundWindowText(), GetForegroundClassName());
+            PSaveWindow(GetForegroundWindowText(), processName);
+            ManilaMessageBoxHelper.MessageBoxShow("Se edita esta ventana", GetForegroundWindowText() + ": Editar", "Cancelar");
+            Show();
+            isOut = true;
+        }
+    }
+
+
+    private void iWrite(string inVal, string currentClass)
+    {
+        Registry.CurrentUser.OpenSubKey("Software").OpenSubKey("dravalor").OpenSubKey("bsbtweaks").OpenSubKey("ips").OpenSubKey("saved", true).SetValue(inVal, currentClass);
+    }
+
+    private void PSaveWindow(string inVal, string currentClass)
+    {
+        Registry.CurrentUser.OpenSubKey("Software").OpenSubKey("dravalor").OpenSubKey("bsbtweaks").OpenSubKey("ips").OpenSubKey("processes", true).SetValue(inVal, currentClass);
+    }
+
+    private void DelPWindow(string inVal)
+    {
+        Registry.CurrentUser.OpenSubKey("Software").OpenSubKey("dravalor").OpenSubKey("bsbtweaks").OpenSubKey("ips").OpenSubKey("saved", true).DeleteValue(inVal);
+    }
+
+    private void DelWindow(string inVal)
+    {
+        Registry.CurrentUser.OpenSubKey("Software").OpenSubKey("dravalor").OpenSubKey("bsbtweaks").OpenSubKey("ips").OpenSubKey("processes", true).DeleteValue(inVal);
+    }
+
+    private void menuItemMinimize_Click(object sender, EventArgs e)
+    {
+        MainForm frmIpEdit = new MainForm();
+        frmIpEdit.Show();
+        frmIpEdit.IsBusy = true;
+        this.Close();
+    }
+
+    private void menuItemAddIP_Click(object sender, EventArgs e)
+    {
+        timerValidation.Enabled = true;
+        ManilaMessageBoxHelper.MessageBoxShow("Se edita esta ventana", "Cerrar: Editar", "Cancelar");
+        ShowWindow(this.Handle, 6);
+    }
+
+    private void menuItemDeleteIP_Click(object sender, EventArgs e)
+    {
+        isOut = true;
+        for (int h = 0; h < intWindow - 1; h++)
+        {
+            try
+            {
+                if (kListControl1[h].GetType() == typeof(ManilaPanelCheckBoxItem))
+                {
+                    ManilaPanelCheckBoxItem item = kListControl1[h] as ManilaPanelCheckBoxItem;
+                    if (item.Checked == true)
+                    {
+                        DelPWindow(item.MainText);
+                        DelWindow(item.MainText);
+                    }
+                }
+            }
+            catch { }
+        }
+        kListControl1.Clear();
+        klist.Clear();
+        intWindow = 0;
+        MainForm2_Load();
+    }
+
+    
+    private void MainForm2_Load(object sender, EventArgs e)
+    {
+        kListControl1.Height = Screen.PrimaryScreen.Bounds.Height - 90;
+        manilaHeader.Text = "Se edita esta ventana";
+        MainForm2_Load();
+    }
+
+    public sealed partial class ProfileEntry
+    {
+        private string _p, _n, _c;
+        public ProfileEntry(string p, string c, string n)
+        {
+            _p = p;
+            _n = n;
+            _c = c;
+        }
+
+        public ProfileEntry()
+        {
+            _p = string.Empty;
+            _n = string.Empty;
+            _c = string.Empty;
+        }
+    }
+
+    List<ProfileEntry> klist = new List<ProfileEntry>();
+
+    private void MainForm2_Load()
+    {
+        
+        AddSectionHeader(kListControl1, "Opciones");
+        bool cancelOut = false;
+
+        try
+        {
+            int cui = int.Parse(Registry.CurrentUser.OpenSubKey("Software").OpenSubKey("dravalor").OpenSubKey("bsbtweaks").OpenSubKey("ips").GetValue("lang").ToString());
+            if (cui == 1) menuItemSpanish.Checked = true;
+            else menuItemEnglish.Checked = true;
+        }
+        catch { menuItemEnglish.Checked = true; }
+        
+        if (Registry.CurrentUser.OpenSubKey("Software").OpenSubKey("dravalor").OpenSubKey("bsbtweaks") != null)
+        {
+            string[] sites = Registry.CurrentUser.OpenSubKey("Software").OpenSubKey("dravalor").OpenSubKey("bsbtweaks").OpenSubKey("ips").OpenSubKey("saved").GetValueNames();
+
+            foreach (string item in sites)
+            {
+                ProfileEntry i = new ProfileEntry();
+                i.set_p(item);
+                i.set_n(Registry.CurrentUser.OpenSubKey("Software").OpenSubKey("dravalor").OpenSubKey("bsbtweaks").OpenSubKey("ips").OpenSubKey("saved").GetValue(item, null).ToString());
+                string s_app = Registry.CurrentUser.OpenSubKey("Software").OpenSubKey("dravalor").OpenSubKey("bsbtweaks").OpenSubKey("ips").OpenSubKey("processes").GetValue(item, "BSBMOBILE2").ToString();
+                if (s_app != "BSBMOBILE2") i.set_c(s_app);
+                else i.set_c("CYRIVO");
+                klist.Add(i);
+            }
+        }
+        else {
+            cancelOut = true;
+            ManilaMessageBoxHelper.MessageBoxShow("No hay sitios guardados aún. ¿Deseas entrar al editor?", "CYRIVOTweaks", "Cancelar");
+            MainForm frmIpEdit = new MainForm();
+            frmIpEdit.Show();
+            this.Close();
+        }
+        foreach (ProfileEntry k in klist)
+        {
+            AddItem(kListControl1, k.get_p(), k.get_n(), false, true);
+        } 
+        if (!cancelOut) AddSectionHeader(kListControl1, string.Empty);
+
+    }
+
+    private void AddItem(MichyPrima.ManilaDotNetSDK.KListControl list, string mainText, string secondaryText, bool isChecked, bool showSeparator)
+    {
+        ManilaPanelCheckBoxItem item = new ManilaPanelCheckBoxItem();
+        item.YIndex = intWindow;
+        list.AddItem(item);
+        item.MainText = mainText;
+        item.Checked = isChecked;
+        item.SecondaryText = secondaryText;
+        item.ShowSeparator = showSeparator;
+        intWindow++;
+    }
+    private void AddSectionHeader(MichyPrima.ManilaDotNetSDK.KListControl list, string headerText)
+    {
+        ManilaPanelSeparatorItem item = new ManilaPanelSeparatorItem();
+        item.YIndex = intWindow;
+        item.Text = headerText;
+        list.AddItem(item);
+        intWindow++;
+    }
+
+
+
+    private void menuItemSpanish_Click(object sender, EventArgs e)
+    {
+        menuItemEnglish.Checked = false;
+        menuItemSpanish.Checked = true;
+        try { Registry.CurrentUser.OpenSubKey("Software").OpenSubKey("dravalor").OpenSubKey("bsbtweaks").OpenSubKey("ips", true).SetValue("lang", 1); }
+        catch { Registry.CurrentUser.OpenSubKey("Software").OpenSubKey("dravalor", true).CreateSubKey("bsbtweaks").CreateSubKey("ips").SetValue("lang", 1); }
+    }
+
+    private void menuItemEnglish_Click(object sender, EventArgs e)
+    {
+        menuItemEnglish.Checked = true;
+        menuItemSpanish.Checked = false;
+        try { Registry.CurrentUser.OpenSubKey("Software").OpenSubKey("dravalor").OpenSubKey("bsbtweaks").OpenSubKey("ips", true).SetValue("lang", 0); }
+        catch { Registry.CurrentUser.OpenSubKey("Software").OpenSubKey("dravalor", true).CreateSubKey("bsbtweaks").CreateSubKey("ips").SetValue("lang", 0); }
+    }
+}

@@ -1,0 +1,60 @@
+using System;
+using System.Windows.Forms;
+using System.Runtime.InteropServices;
+using System.Threading;
+using MichyPrima.ManilaDotNetSDK;
+
+public sealed class SensorInterop
+{
+	// Methods
+	[DllImport("HTCSensorSDK")]
+	private static extern IntPtr HTCSensorGetDataOutput(IntPtr Id, out SensorOutput ODR);
+	[DllImport("HTCSensorSDK")]
+	private static extern IntPtr HTCSensorOpen(int iSensorID);
+	[DllImport("HTCSensorSDK")]
+	private static extern void HTCSensorClose(IntPtr hSensorHandle);
+
+
+	[DllImport("coredll", SetLastError = true)]
+	private static extern IntPtr CreateEvent(IntPtr securityAttributes, bool manualReset, bool initialState, string lpName);
+	[DllImport("coredll", SetLastError = true)]
+	private static extern bool EventModify(IntPtr hEvent, uint action);
+	[DllImport("coredll")]
+	private static extern bool CloseHandle(IntPtr hObject);
+
+	[DllImport("coredll.dll")]
+	private static extern IntPtr FindWindow(String lpClassName, String lpWindowName);
+	[DllImport("coredll.dll")]
+	private static extern bool SetForegroundWindow(IntPtr hWnd);
+	[DllImport("coredll", SetLastError = true)]
+	private static extern void keybd_event(byte bScan, byte bVk, int dwFlags, int dwExtraInfo);
+
+	// Fields
+	public int Timeout;
+	public int Mode;
+	private int numberSkew;
+
+
+
+	// Nested Types
+	[StructLayout(LayoutKind.Sequential, Pack = 1)]
+	public struct SensorOutput
+	{	// Fields
+		public short Kind;
+		public short Precision;
+		public short Quality;
+		public short Flags;
+		public int Timestamp;
+		public int Value;
+		public int Offset;
+	}
+
+
+	[StructLayout(LayoutKind.Sequential, Pack = 1)]
+	public struct SensorVector
+	{	// Fields
+		public short X;
+		public short Y;
+		public short Z;
+	}
+}
