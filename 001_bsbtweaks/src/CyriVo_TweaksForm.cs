@@ -186,6 +186,11 @@ public sealed partial class MainForm : System.Windows.Forms.Form
 		InitializeComponent();
 	}
 
+	private void menuItem1_Click(object sender, EventArgs e)
+	{
+		new MainForm2().Show();
+	}
+
 	protected override void Dispose(bool disposing)
 	{
 		if (disposing && components != null)

@@ -25,8 +25,33 @@ public sealed class ModuleFileName
 		FullPath = sb.ToString();
 	}
 
+	public IntPtr ProcessId
+	{
+		get { return ptr; }
+	}
+
+	public string ProcessName
+	{
+		get { return System.IO.Path.GetFileName(FullPath); }
+	}
+
 	public override string ToString()
 	{
 		return(FullPath);
+	}
+}
+
+public static class ProcessList
+{
+	// One entry per running process: on the device GetModuleFileName takes the process handle.
+	public static ModuleFileName[] GetProcesses()
+	{
+		System.Diagnostics.Process[] running = System.Diagnostics.Process.GetProcesses();
+		ModuleFileName[] processes = new ModuleFileName[running.Length];
+		for (int i = 0; i < running.Length; i++)
+		{
+			processes[i] = new ModuleFileName(new IntPtr(running[i].Id), 0, 0, 0);
+		}
+		return processes;
 	}
 }

@@ -33,7 +33,33 @@ public sealed class SensorInterop
 	public int Timeout;
 	public int Mode;
 	private int numberSkew;
+	private IntPtr hSensor;
 
+	// Opens the G-sensor at the first call; every call reads its tilt into ODR.
+	public void start(ref SensorOutput ODR)
+	{
+		if (hSensor == IntPtr.Zero)
+			hSensor = HTCSensorOpen(1);
+		HTCSensorGetDataOutput(hSensor, out ODR);
+	}
+
+	// A reading farther than threshold from the vector is a skew; count skews within seconds of a run's first one make a shake.
+	public bool isActive(SensorVector vector, SensorOutput ODR, int threshold, int seconds, int count)
+	{
+		long dx = ODR.Kind - vector.X, dy = ODR.Precision - vector.Y, dz = ODR.Quality - vector.Z;
+		if (dx * dx + dy * dy + dz * dz <= (long)threshold * threshold)
+			return false;
+		if (numberSkew == 0 || ODR.Timestamp > Timeout)
+		{
+			numberSkew = 0;
+			Timeout = ODR.Timestamp + seconds * 1000;
+		}
+		numberSkew++;
+		if (numberSkew < count)
+			return false;
+		numberSkew = 0;
+		return true;
+	}
 
 
 	// Nested Types

@@ -192,6 +192,12 @@ public sealed partial class MainForm2 : Form
             _n = string.Empty;
             _c = string.Empty;
         }
+
+        public string get_p() { return _p; }
+        public string get_n() { return _n; }
+        public void set_p(string p) { _p = p; }
+        public void set_n(string n) { _n = n; }
+        public void set_c(string c) { _c = c; }
     }
 
     List<ProfileEntry> klist = new List<ProfileEntry>();

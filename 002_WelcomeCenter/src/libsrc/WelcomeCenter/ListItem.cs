@@ -1,0 +1,6 @@
+namespace Microsoft.WelcomeCenter
+{
+    public class ListItem
+    {
+    }
+}
