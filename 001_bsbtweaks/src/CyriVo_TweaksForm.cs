@@ -188,7 +188,14 @@ public sealed partial class MainForm : System.Windows.Forms.Form
 
 	private void menuItem1_Click(object sender, EventArgs e)
 	{
-		new MainForm2().Show();
+		try
+		{
+			new MainForm2().Show();
+		}
+		catch (ObjectDisposedException)
+		{
+			// With nothing saved yet the list opens the editor and closes itself while it loads.
+		}
 	}
 
 	protected override void Dispose(bool disposing)
