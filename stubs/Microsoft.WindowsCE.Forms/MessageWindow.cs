@@ -7,7 +7,7 @@ using System.Windows.Forms;
 
 namespace Microsoft.WindowsCE.Forms
 {
-    public class MessageWindow : IDisposable
+    public class MessageWindow
     {
         private static readonly Dictionary<IntPtr, MessageWindow> windows = new Dictionary<IntPtr, MessageWindow>();
         private readonly HiddenWindow window;
@@ -15,7 +15,9 @@ namespace Microsoft.WindowsCE.Forms
         public MessageWindow()
         {
             window = new HiddenWindow(this);
-            window.CreateHandle(new CreateParams());
+            CreateParams hidden = new CreateParams();
+            hidden.Caption = string.Empty;
+            window.CreateHandle(hidden);
             windows[window.Handle] = this;
         }
 
@@ -32,12 +34,6 @@ namespace Microsoft.WindowsCE.Forms
         public static void SendMessage(ref Message m)
         {
             windows[m.HWnd].WndProc(ref m);
-        }
-
-        public void Dispose()
-        {
-            windows.Remove(window.Handle);
-            window.DestroyHandle();
         }
 
         private sealed class HiddenWindow : NativeWindow
