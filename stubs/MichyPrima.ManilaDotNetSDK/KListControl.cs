@@ -10,11 +10,20 @@ namespace MichyPrima.ManilaDotNetSDK
     public class KListControl : ScrollableControl
     {
         private readonly List<ManilaPanelItem> items = new List<ManilaPanelItem>();
+        private Font boldFont;
 
         public KListControl()
         {
             BackColor = Color.White;
             SetStyle(ControlStyles.OptimizedDoubleBuffer | ControlStyles.AllPaintingInWmPaint, true);
+            boldFont = new Font(Font, FontStyle.Bold);
+        }
+
+        protected override void OnFontChanged(System.EventArgs e)
+        {
+            boldFont.Dispose();
+            boldFont = new Font(Font, FontStyle.Bold);
+            base.OnFontChanged(e);
         }
 
         public ManilaPanelItem this[int index]
@@ -55,7 +64,7 @@ namespace MichyPrima.ManilaDotNetSDK
             int y = AutoScrollPosition.Y;
             foreach (ManilaPanelItem item in items)
             {
-                item.Paint(e.Graphics, new Rectangle(0, y, ClientSize.Width, item.Height), Font);
+                item.Paint(e.Graphics, new Rectangle(0, y, ClientSize.Width, item.Height), Font, boldFont);
                 y += item.Height;
             }
         }
@@ -91,7 +100,7 @@ namespace MichyPrima.ManilaDotNetSDK
 
         internal abstract int Height { get; }
 
-        internal abstract void Paint(Graphics g, Rectangle bounds, Font font);
+        internal abstract void Paint(Graphics g, Rectangle bounds, Font font, Font bold);
 
         protected void Changed()
         {
@@ -112,12 +121,12 @@ namespace MichyPrima.ManilaDotNetSDK
 
         internal override int Height { get { return 40; } }
 
-        internal override void Paint(Graphics g, Rectangle bounds, Font font)
+        internal override void Paint(Graphics g, Rectangle bounds, Font font, Font bold)
         {
             Rectangle box = new Rectangle(bounds.X + 6, bounds.Y + 12, 15, 15);
             ControlPaint.DrawCheckBox(g, box, isChecked ? ButtonState.Checked : ButtonState.Normal);
             Rectangle text = new Rectangle(bounds.X + 28, bounds.Y + 2, bounds.Width - 30, 18);
-            TextRenderer.DrawText(g, mainText, new Font(font, FontStyle.Bold), text, Color.Black, TextFormatFlags.Left);
+            TextRenderer.DrawText(g, mainText, bold, text, Color.Black, TextFormatFlags.Left);
             text.Offset(0, 18);
             TextRenderer.DrawText(g, secondaryText, font, text, Color.Gray, TextFormatFlags.Left);
             if (showSeparator)
@@ -133,10 +142,10 @@ namespace MichyPrima.ManilaDotNetSDK
 
         internal override int Height { get { return 20; } }
 
-        internal override void Paint(Graphics g, Rectangle bounds, Font font)
+        internal override void Paint(Graphics g, Rectangle bounds, Font font, Font bold)
         {
             g.FillRectangle(Brushes.Gainsboro, bounds);
-            TextRenderer.DrawText(g, text, new Font(font, FontStyle.Bold), bounds, Color.DimGray,
+            TextRenderer.DrawText(g, text, bold, bounds, Color.DimGray,
                 TextFormatFlags.Left | TextFormatFlags.VerticalCenter);
         }
     }
@@ -145,7 +154,7 @@ namespace MichyPrima.ManilaDotNetSDK
     {
         internal override int Height { get { return 40; } }
 
-        internal override void Paint(Graphics g, Rectangle bounds, Font font)
+        internal override void Paint(Graphics g, Rectangle bounds, Font font, Font bold)
         {
         }
     }

@@ -11,6 +11,7 @@ namespace MichyPrima.ManilaDotNetSDK
         {
             BackColor = Color.Black;
             ForeColor = Color.White;
+            Font = new Font(Font, FontStyle.Bold);
         }
 
         protected override void OnTextChanged(System.EventArgs e)
@@ -21,7 +22,7 @@ namespace MichyPrima.ManilaDotNetSDK
 
         protected override void OnPaint(PaintEventArgs e)
         {
-            TextRenderer.DrawText(e.Graphics, Text, new Font(Font, FontStyle.Bold), ClientRectangle, ForeColor,
+            TextRenderer.DrawText(e.Graphics, Text, Font, ClientRectangle, ForeColor,
                 TextFormatFlags.Left | TextFormatFlags.VerticalCenter);
         }
     }
