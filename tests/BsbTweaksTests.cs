@@ -155,6 +155,7 @@ public class BsbTweaksTests : IDisposable
 
         Menu(list, "Editar", "Idioma", "Inglés").PerformClick();
         Assert.Equal(0, Ips().GetValue("lang"));
+        Registry.CurrentUser.DeleteSubKeyTree(@"Software\dravalor", false);
         Menu(list, "Editar", "Idioma", "Español").PerformClick();
         Assert.Equal(1, Ips().GetValue("lang"));
         Assert.False(Menu(list, "Editar", "Idioma", "Inglés").Checked);
@@ -181,6 +182,7 @@ public class BsbTweaksTests : IDisposable
     [Fact]
     public void FirstRunOffersTheEditor()
     {
+        Registry.CurrentUser.DeleteSubKeyTree(@"Software\dravalor", false);
         MainForm2 list = OpenList();
         Pump(100);
 
@@ -190,9 +192,10 @@ public class BsbTweaksTests : IDisposable
     }
 
     // "Añadir IP", then the phone is shaken (or not) while another window is under the pointer.
-    string[] AddWindow(string tilt)
+    string[] AddWindow(string tilt, bool installed = true)
     {
-        Install();
+        if (installed)
+            Install();
         MainForm2 list = OpenList();
         Form other = new Form();
         other.Text = "Otra ventana";
@@ -223,6 +226,17 @@ public class BsbTweaksTests : IDisposable
         Assert.Equal("", Ips("processes").GetValue("Otra ventana"));
         Assert.Equal(new[] { "[Opciones]", "Otra ventana/", "[]" }, shown);
         Assert.Equal(new[] { "Cerrar: Editar | Se edita esta ventana", "Otra ventana: Editar | Se edita esta ventana" }, boxes);
+    }
+
+    [Fact]
+    public void ShakeSavesTheFirstWindowWhenOnlyTheLanguageWasKept()
+    {
+        Registry.CurrentUser.CreateSubKey(Key + @"\ips").SetValue("lang", 0);
+        string[] shown = AddWindow("0 1500 -1000", false);
+
+        Assert.Equal("", Ips("saved").GetValue("Otra ventana"));
+        Assert.Equal("", Ips("processes").GetValue("Otra ventana"));
+        Assert.Equal(new[] { "[Opciones]", "Otra ventana/", "[]" }, shown);
     }
 
     [Fact]

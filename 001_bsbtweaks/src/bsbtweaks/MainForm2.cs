@@ -110,12 +110,12 @@ public sealed partial class MainForm2 : Form
 
     private void iWrite(string inVal, string currentClass)
     {
-        Registry.CurrentUser.OpenSubKey("Software").OpenSubKey("dravalor").OpenSubKey("bsbtweaks").OpenSubKey("ips").OpenSubKey("saved", true).SetValue(inVal, currentClass);
+        Registry.CurrentUser.OpenSubKey("Software").OpenSubKey("dravalor").OpenSubKey("bsbtweaks").OpenSubKey("ips", true).CreateSubKey("saved").SetValue(inVal, currentClass);
     }
 
     private void PSaveWindow(string inVal, string currentClass)
     {
-        Registry.CurrentUser.OpenSubKey("Software").OpenSubKey("dravalor").OpenSubKey("bsbtweaks").OpenSubKey("ips").OpenSubKey("processes", true).SetValue(inVal, currentClass);
+        Registry.CurrentUser.OpenSubKey("Software").OpenSubKey("dravalor").OpenSubKey("bsbtweaks").OpenSubKey("ips", true).CreateSubKey("processes").SetValue(inVal, currentClass);
     }
 
     private void DelPWindow(string inVal)
@@ -216,9 +216,9 @@ public sealed partial class MainForm2 : Form
         }
         catch { menuItemEnglish.Checked = true; }
         
-        if (Registry.CurrentUser.OpenSubKey("Software").OpenSubKey("dravalor").OpenSubKey("bsbtweaks") != null)
+        if (Registry.CurrentUser.OpenSubKey("Software").OpenSubKey("dravalor")?.OpenSubKey("bsbtweaks") != null)
         {
-            string[] sites = Registry.CurrentUser.OpenSubKey("Software").OpenSubKey("dravalor").OpenSubKey("bsbtweaks").OpenSubKey("ips").OpenSubKey("saved").GetValueNames();
+            string[] sites = Registry.CurrentUser.OpenSubKey("Software").OpenSubKey("dravalor").OpenSubKey("bsbtweaks").OpenSubKey("ips").OpenSubKey("saved")?.GetValueNames() ?? new string[0];
 
             foreach (string item in sites)
             {
@@ -273,7 +273,7 @@ public sealed partial class MainForm2 : Form
         menuItemEnglish.Checked = false;
         menuItemSpanish.Checked = true;
         try { Registry.CurrentUser.OpenSubKey("Software").OpenSubKey("dravalor").OpenSubKey("bsbtweaks").OpenSubKey("ips", true).SetValue("lang", 1); }
-        catch { Registry.CurrentUser.OpenSubKey("Software").OpenSubKey("dravalor", true).CreateSubKey("bsbtweaks").CreateSubKey("ips").SetValue("lang", 1); }
+        catch { Registry.CurrentUser.OpenSubKey("Software", true).CreateSubKey("dravalor").CreateSubKey("bsbtweaks").CreateSubKey("ips").SetValue("lang", 1); }
     }
 
     private void menuItemEnglish_Click(object sender, EventArgs e)
@@ -281,6 +281,6 @@ public sealed partial class MainForm2 : Form
         menuItemEnglish.Checked = true;
         menuItemSpanish.Checked = false;
         try { Registry.CurrentUser.OpenSubKey("Software").OpenSubKey("dravalor").OpenSubKey("bsbtweaks").OpenSubKey("ips", true).SetValue("lang", 0); }
-        catch { Registry.CurrentUser.OpenSubKey("Software").OpenSubKey("dravalor", true).CreateSubKey("bsbtweaks").CreateSubKey("ips").SetValue("lang", 0); }
+        catch { Registry.CurrentUser.OpenSubKey("Software", true).CreateSubKey("dravalor").CreateSubKey("bsbtweaks").CreateSubKey("ips").SetValue("lang", 0); }
     }
 }
