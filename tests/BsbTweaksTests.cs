@@ -264,7 +264,7 @@ public class BsbTweaksTests : IDisposable
         SensorInterop sensor = new SensorInterop();
         SensorInterop.SensorVector zero = default(SensorInterop.SensorVector);
         Func<short, int, SensorInterop.SensorOutput> reading = (y, time) =>
-            new SensorInterop.SensorOutput { Kind = 0, Precision = y, Quality = -1000, Timestamp = time };
+            new SensorInterop.SensorOutput { TiltX = 0, TiltY = y, TiltZ = -1000, Timestamp = time };
 
         Assert.False(sensor.isActive(zero, reading(0, 0), 1400, 3, 2));
         Assert.False(sensor.isActive(zero, reading(0, 100), 1400, 3, 2));

@@ -78,13 +78,13 @@ public sealed partial class MainForm : System.Windows.Forms.Form
 	[DllImport("coredll.dll")]
 	internal static extern IntPtr GetForegroundWindow();
 
-	int model = 140;
+	int shakeForce = 140;
 
 	public string StatusText = "";
-	SensorInterop HTC2 = new SensorInterop();
-	SensorInterop.SensorOutput odr = new SensorInterop.SensorOutput();
+	SensorInterop sensor = new SensorInterop();
+	SensorInterop.SensorOutput reading = new SensorInterop.SensorOutput();
 
-	SensorInterop.SensorVector iSkew = new SensorInterop.SensorVector();
+	SensorInterop.SensorVector origin = new SensorInterop.SensorVector();
 
 	#endregion
 

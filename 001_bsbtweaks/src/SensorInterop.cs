@@ -46,7 +46,7 @@ public sealed class SensorInterop
 	// A reading farther than threshold from the vector is a skew; count skews within seconds of a run's first one make a shake.
 	public bool isActive(SensorVector vector, SensorOutput ODR, int threshold, int seconds, int count)
 	{
-		long dx = ODR.Kind - vector.X, dy = ODR.Precision - vector.Y, dz = ODR.Quality - vector.Z;
+		long dx = ODR.TiltX - vector.X, dy = ODR.TiltY - vector.Y, dz = ODR.TiltZ - vector.Z;
 		if (dx * dx + dy * dy + dz * dz <= (long)threshold * threshold)
 			return false;
 		if (numberSkew == 0 || ODR.Timestamp > Timeout)
@@ -66,9 +66,9 @@ public sealed class SensorInterop
 	[StructLayout(LayoutKind.Sequential, Pack = 1)]
 	public struct SensorOutput
 	{	// Fields
-		public short Kind;
-		public short Precision;
-		public short Quality;
+		public short TiltX;
+		public short TiltY;
+		public short TiltZ;
 		public short Flags;
 		public int Timestamp;
 		public int Value;

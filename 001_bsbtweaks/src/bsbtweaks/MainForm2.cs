@@ -27,10 +27,10 @@ public sealed partial class MainForm2 : Form
     [DllImport("coredll.dll")]
     internal static extern int GetClassName(IntPtr hWnd, StringBuilder lpString, int nMaxCount);
 
-    SensorInterop.SensorOutput match = default(SensorInterop.SensorOutput);
-    SensorInterop mywin = new SensorInterop();
-    SensorInterop.SensorVector intime = default(SensorInterop.SensorVector);
-    int waittime = 140;
+    SensorInterop.SensorOutput reading = default(SensorInterop.SensorOutput);
+    SensorInterop sensor = new SensorInterop();
+    SensorInterop.SensorVector origin = default(SensorInterop.SensorVector);
+    int shakeForce = 140;
 
     [DllImport("coredll.dll", SetLastError = true)]
     private static extern bool SetForegroundWindow(IntPtr hWnd);
@@ -77,8 +77,8 @@ public sealed partial class MainForm2 : Form
         int inTime = 3;
         int inCounter = 2;
 
-        mywin.start(ref match);
-        if (mywin.isActive(intime, match, (10 * waittime), inTime, inCounter))
+        sensor.start(ref reading);
+        if (sensor.isActive(origin, reading, 10 * shakeForce, inTime, inCounter))
         {
             timerValidation.Enabled = false;
             int ActiveProcess = 0;
