@@ -9,7 +9,7 @@ using Microsoft.Win32;
 
 public sealed partial class MainForm2 : Form
 {
-    int intWindow = 0;
+    int itemCount = 0;
     bool isOut;
 
     [DllImport("coredll.dll")]
@@ -51,17 +51,17 @@ public sealed partial class MainForm2 : Form
 
     internal static string GetForegroundClassName()
     {
-        StringBuilder nameState1 = new StringBuilder(256);
-        GetClassName(GetForegroundWindow(), nameState1, nameState1.Capacity);
-        return nameState1.ToString();
+        StringBuilder className = new StringBuilder(256);
+        GetClassName(GetForegroundWindow(), className, className.Capacity);
+        return className.ToString();
     }
 
     internal static string GetForegroundWindowText()
     {
-        StringBuilder nameState1 = new StringBuilder(256);
-        if (GetWindowText(GetForegroundWindow(), nameState1, 256) > 0)
+        StringBuilder windowText = new StringBuilder(256);
+        if (GetWindowText(GetForegroundWindow(), windowText, windowText.Capacity) > 0)
         {
-            return nameState1.ToString();
+            return windowText.ToString();
         }
         return String.Empty;
     }
@@ -94,13 +94,13 @@ public sealed partial class MainForm2 : Form
                 }
             }
             
-            kListControl1.RemoveItem(kListControl1[(intWindow - 1)]);
-            intWindow--;
+            kListControl1.RemoveItem(kListControl1[itemCount - 1]);
+            itemCount--;
 
             AddItem(kListControl1, GetForegroundWindowText(), GetForegroundClassName(), false, true);
             AddSectionHeader(kListControl1, string.Empty);
-            iWrite(GetForegroundWindowText(), GetForegroundClassName());
-            PSaveWindow(GetForegroundWindowText(), processName);
+            SaveWindow(GetForegroundWindowText(), GetForegroundClassName());
+            SaveProcess(GetForegroundWindowText(), processName);
             ManilaMessageBoxHelper.MessageBoxShow("Se edita esta ventana", GetForegroundWindowText() + ": Editar", "Cancelar");
             Show();
             isOut = true;
@@ -108,22 +108,22 @@ public sealed partial class MainForm2 : Form
     }
 
 
-    private void iWrite(string inVal, string currentClass)
+    private void SaveWindow(string inVal, string currentClass)
     {
         Registry.CurrentUser.OpenSubKey("Software").OpenSubKey("dravalor").OpenSubKey("bsbtweaks").OpenSubKey("ips", true).CreateSubKey("saved").SetValue(inVal, currentClass);
     }
 
-    private void PSaveWindow(string inVal, string currentClass)
+    private void SaveProcess(string inVal, string processName)
     {
-        Registry.CurrentUser.OpenSubKey("Software").OpenSubKey("dravalor").OpenSubKey("bsbtweaks").OpenSubKey("ips", true).CreateSubKey("processes").SetValue(inVal, currentClass);
+        Registry.CurrentUser.OpenSubKey("Software").OpenSubKey("dravalor").OpenSubKey("bsbtweaks").OpenSubKey("ips", true).CreateSubKey("processes").SetValue(inVal, processName);
     }
 
-    private void DelPWindow(string inVal)
+    private void DeleteWindow(string inVal)
     {
         Registry.CurrentUser.OpenSubKey("Software").OpenSubKey("dravalor").OpenSubKey("bsbtweaks").OpenSubKey("ips").OpenSubKey("saved", true).DeleteValue(inVal);
     }
 
-    private void DelWindow(string inVal)
+    private void DeleteProcess(string inVal)
     {
         Registry.CurrentUser.OpenSubKey("Software").OpenSubKey("dravalor").OpenSubKey("bsbtweaks").OpenSubKey("ips").OpenSubKey("processes", true).DeleteValue(inVal);
     }
@@ -146,7 +146,7 @@ public sealed partial class MainForm2 : Form
     private void menuItemDeleteIP_Click(object sender, EventArgs e)
     {
         isOut = true;
-        for (int h = 0; h < intWindow - 1; h++)
+        for (int h = 0; h < itemCount - 1; h++)
         {
             try
             {
@@ -155,17 +155,17 @@ public sealed partial class MainForm2 : Form
                     ManilaPanelCheckBoxItem item = kListControl1[h] as ManilaPanelCheckBoxItem;
                     if (item.Checked == true)
                     {
-                        DelPWindow(item.MainText);
-                        DelWindow(item.MainText);
+                        DeleteWindow(item.MainText);
+                        DeleteProcess(item.MainText);
                     }
                 }
             }
             catch { }
         }
         kListControl1.Clear();
-        klist.Clear();
-        intWindow = 0;
-        MainForm2_Load();
+        entries.Clear();
+        itemCount = 0;
+        LoadSavedWindows();
     }
 
     
@@ -173,36 +173,34 @@ public sealed partial class MainForm2 : Form
     {
         kListControl1.Height = Screen.PrimaryScreen.Bounds.Height - 90;
         manilaHeader.Text = "Se edita esta ventana";
-        MainForm2_Load();
+        LoadSavedWindows();
     }
 
     public sealed partial class ProfileEntry
     {
-        private string _p, _n, _c;
-        public ProfileEntry(string p, string c, string n)
+        private string _title, _className, _processName;
+        public ProfileEntry(string title, string processName, string className)
         {
-            _p = p;
-            _n = n;
-            _c = c;
+            _title = title;
+            _className = className;
+            _processName = processName;
         }
 
         public ProfileEntry()
         {
-            _p = string.Empty;
-            _n = string.Empty;
-            _c = string.Empty;
+            _title = string.Empty;
+            _className = string.Empty;
+            _processName = string.Empty;
         }
 
-        public string get_p() { return _p; }
-        public string get_n() { return _n; }
-        public void set_p(string p) { _p = p; }
-        public void set_n(string n) { _n = n; }
-        public void set_c(string c) { _c = c; }
+        public string Title { get { return _title; } set { _title = value; } }
+        public string ClassName { get { return _className; } set { _className = value; } }
+        public string ProcessName { get { return _processName; } set { _processName = value; } }
     }
 
-    List<ProfileEntry> klist = new List<ProfileEntry>();
+    List<ProfileEntry> entries = new List<ProfileEntry>();
 
-    private void MainForm2_Load()
+    private void LoadSavedWindows()
     {
         
         AddSectionHeader(kListControl1, "Opciones");
@@ -223,12 +221,12 @@ public sealed partial class MainForm2 : Form
             foreach (string item in sites)
             {
                 ProfileEntry i = new ProfileEntry();
-                i.set_p(item);
-                i.set_n(Registry.CurrentUser.OpenSubKey("Software").OpenSubKey("dravalor").OpenSubKey("bsbtweaks").OpenSubKey("ips").OpenSubKey("saved").GetValue(item, null).ToString());
+                i.Title = item;
+                i.ClassName = Registry.CurrentUser.OpenSubKey("Software").OpenSubKey("dravalor").OpenSubKey("bsbtweaks").OpenSubKey("ips").OpenSubKey("saved").GetValue(item, null).ToString();
                 string s_app = Registry.CurrentUser.OpenSubKey("Software").OpenSubKey("dravalor").OpenSubKey("bsbtweaks").OpenSubKey("ips").OpenSubKey("processes").GetValue(item, "BSBMOBILE2").ToString();
-                if (s_app != "BSBMOBILE2") i.set_c(s_app);
-                else i.set_c("CYRIVO");
-                klist.Add(i);
+                if (s_app != "BSBMOBILE2") i.ProcessName = s_app;
+                else i.ProcessName = "CYRIVO";
+                entries.Add(i);
             }
         }
         else {
@@ -238,9 +236,9 @@ public sealed partial class MainForm2 : Form
             frmIpEdit.Show();
             this.Close();
         }
-        foreach (ProfileEntry k in klist)
+        foreach (ProfileEntry k in entries)
         {
-            AddItem(kListControl1, k.get_p(), k.get_n(), false, true);
+            AddItem(kListControl1, k.Title, k.ClassName, false, true);
         } 
         if (!cancelOut) AddSectionHeader(kListControl1, string.Empty);
 
@@ -249,21 +247,21 @@ public sealed partial class MainForm2 : Form
     private void AddItem(MichyPrima.ManilaDotNetSDK.KListControl list, string mainText, string secondaryText, bool isChecked, bool showSeparator)
     {
         ManilaPanelCheckBoxItem item = new ManilaPanelCheckBoxItem();
-        item.YIndex = intWindow;
+        item.YIndex = itemCount;
         list.AddItem(item);
         item.MainText = mainText;
         item.Checked = isChecked;
         item.SecondaryText = secondaryText;
         item.ShowSeparator = showSeparator;
-        intWindow++;
+        itemCount++;
     }
     private void AddSectionHeader(MichyPrima.ManilaDotNetSDK.KListControl list, string headerText)
     {
         ManilaPanelSeparatorItem item = new ManilaPanelSeparatorItem();
-        item.YIndex = intWindow;
+        item.YIndex = itemCount;
         item.Text = headerText;
         list.AddItem(item);
-        intWindow++;
+        itemCount++;
     }
 
 
