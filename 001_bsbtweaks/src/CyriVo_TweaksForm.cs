@@ -209,25 +209,25 @@ public sealed partial class MainForm : System.Windows.Forms.Form
 
 	public sealed class ItemLabels
 	{
-		private string teloio_normal_text;
-		private string teloio_variant_text;
+		private string normalText;
+		private string variantText;
 
-		private string teloio_mode_table;
+		private string modeTable;
 
 		public ItemLabels(string normal, string variant, string mode)
 		{
-			this.teloio_normal_text = normal;
-			this.teloio_variant_text = variant;
+			this.normalText = normal;
+			this.variantText = variant;
 
-			this.teloio_mode_table = mode;
+			this.modeTable = mode;
 		}
 
 		public ItemLabels()
 		{
-			this.teloio_normal_text = String.Empty;
-			this.teloio_variant_text = String.Empty;
+			this.normalText = String.Empty;
+			this.variantText = String.Empty;
 
-			this.teloio_mode_table = String.Empty;
+			this.modeTable = String.Empty;
 		}
 
 	}
