@@ -499,10 +499,10 @@ namespace Microsoft.WelcomeCenter
 
         protected void ReinitScrollBar()
         {
-            int weirdPixel = this.ClientSize.Height / ItemHeight;
+            int visibleCount = this.ClientSize.Height / ItemHeight;
 
-            if (Items.Count > weirdPixel)
-                largeChange = weirdPixel;
+            if (Items.Count > visibleCount)
+                largeChange = visibleCount;
             else
                 largeChange = Items.Count;
 

@@ -34,7 +34,7 @@ namespace Microsoft.WelcomeCenter
         {
             MessageEventArgs e;
 
-            switch ((uint)msg.Msg)
+            switch (msg.Msg)
             {
                 case WM_OWNERANIMATE:
                     e = new MessageEventArgs(msg);
