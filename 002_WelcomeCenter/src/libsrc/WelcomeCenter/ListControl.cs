@@ -509,7 +509,7 @@ namespace Microsoft.WelcomeCenter
             maxScroll = Items.Count - 1;
 
             AutoGestureInfo agi = new AutoGestureInfo();
-            agi.cbSize = WAGIF_IGNORESCROLL;
+            agi.cbSize = System.Runtime.InteropServices.Marshal.SizeOf(agi);
             agi.dwFlags = WAGIF_VSCROLLABLE | WAGIF_OWNERANIMATE;
             agi.bVerticalExtent = 100;
             agi.nItemHeight = (uint)itemHeight;
